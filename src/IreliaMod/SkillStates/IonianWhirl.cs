@@ -67,19 +67,19 @@ namespace IreliaMod.SkillStates
         {
             base.FixedUpdate();
 
-            // Fires one hit each time the elapsed time passes the next scheduled slot, so at most
-            // one hit per physics tick.
-            if (isAuthority && (numberOfHitsDelivered * timeBetweenAttacks) < fixedAge )
-            {                   
-                attack();
-                numberOfHitsDelivered++;
-            }
             // The effect follows the character every tick, including on non-authority clients.
             ionianWhirlVFX.transform.position = GetAimRay().origin;
 			if (base.fixedAge >= this.baseDuration && base.isAuthority)
 			{
                 this.outer.SetNextStateToMain();
                 return;
+            }
+            // Fires one hit each time the elapsed time passes the next scheduled slot, so at most
+            // one hit per physics tick.
+            if (isAuthority && (numberOfHitsDelivered * timeBetweenAttacks) < fixedAge )
+            {                   
+                attack();
+                numberOfHitsDelivered++;
             }
 		}
 
