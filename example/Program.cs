@@ -21,10 +21,10 @@ foreach (var (slot, skill) in new[] { ("primary", skills.primary), ("secondary",
     HealthComponent health = enemy.GetComponent<HealthComponent>();
     irelia.GetComponent<InputBankTest>().skill2.down = true;
     skill.ExecuteIfReady();
-    World.Step(90);
+    World.Step(89);
     irelia.GetComponent<InputBankTest>().skill2.down = false;
     World.Step(120);
-    Console.WriteLine($"{slot}: {Language.GetString(skill.skillDef.skillNameToken)}: enemy health {health.fullHealth} -> {health.health:0.#}, fervor {irelia.GetBuffCount(Buffs.ionianFervor)}");
+    Console.WriteLine($"{slot}: {Language.GetString(skill.skillDef.skillNameToken)}: enemy health {health.fullHealth} -> {health.health:0.#}, fervor {irelia.GetBuffCount(Buffs.ionianFervor)}, stock {skill.stock}");
     Object.Destroy(enemy);
 }
 Console.WriteLine("Sounds played: " + string.Join(", ", Util.playedSounds));
