@@ -18,7 +18,7 @@ namespace IreliaMod.Modules.Survivors
 
             SurvivorDef survivorDef = ScriptableObject.CreateInstance<SurvivorDef>();
             survivorDef.bodyPrefab = bodyPrefab;
-            survivorDef.displayNameToken = Tokens.prefix + "NAME";
+            survivorDef.displayNameToken = bodyPrefab.GetComponent<CharacterBody>().baseNameToken;
             survivorDef.descriptionToken = Tokens.prefix + "DESCRIPTION";
             ContentPacks.contentPack.bodyPrefabs.Add(bodyPrefab);
             ContentPacks.contentPack.survivorDefs.Add(survivorDef);
