@@ -42,7 +42,7 @@ namespace IreliaMod.SkillStates
             previousDirection = GetAimRay().direction.normalized;
 
             // Armor lasts as long as the longest charge and is cleared on exit if released early.
-            base.characterBody.AddTimedBuff(Buffs.armorBuff, 3.0F);
+            NetworkingHelpers.ApplyBuff(base.characterBody, Buffs.armorBuff.buffIndex, 1, 3.0F);
 
             startShapePosition = startingPosition + (this.previousDirection * this.vfxBoxDistanceFromIrelia);
             startShapeRotation = Quaternion.LookRotation(this.previousDirection, Vector3.up);
@@ -154,12 +154,6 @@ namespace IreliaMod.SkillStates
             List<HealthComponent> hitBoxGroupDamaged = new List<HealthComponent>();
             for (int i = 0; i < num2; i++)
             {
-                // At most one fervor stack per throw, however many colliders were hit.
-                if (!IonianFervorHasBeenApplied)
-                {
-                    Irelia.IonianFervor.addStack(base.characterBody);
-                    IonianFervorHasBeenApplied = true;
-                }
                     HurtBox hurtBox = array[i].GetComponent<HurtBox>();
                 HealthComponent healthComponent = hurtBox.healthComponent;
                 // Each health component is damaged once even if several of its hurtboxes overlap;
@@ -169,6 +163,12 @@ namespace IreliaMod.SkillStates
                     damageInfo.position = healthComponent.transform.position;
                     NetworkingHelpers.DealDamage(damageInfo, hurtBox, true, true, true);
                     hitBoxGroupDamaged.Add(healthComponent);
+                    // At most one fervor stack per throw, however many enemies were hit.
+                    if (!IonianFervorHasBeenApplied)
+                    {
+                        Irelia.IonianFervor.addStack(base.characterBody);
+                        IonianFervorHasBeenApplied = true;
+                    }
 
                     // Only living targets are marked, for five seconds, so a killed enemy gets no
                     // buff.
