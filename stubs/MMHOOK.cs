@@ -18,6 +18,3 @@ public static class CharacterBody
     }
 }
 }
-
-// The mod names this namespace without using its types.
-namespace On.RoR2.Projectile { public static class ProjectileController { } }

@@ -237,7 +237,4 @@ public static class ContentManager
 
 namespace RoR2.Audio { public enum NetworkSoundEventIndex { Invalid = -1 } }
 
-// The mod names these namespaces without using their types.
-namespace RoR2.Networking { public class NetworkManagerSystem { } }
-namespace RoR2.Orbs { public class OrbManager { } }
 namespace HG { public record struct ReadOnlyArray<T>(T[] src); }

@@ -13,8 +13,6 @@ using IreliaMod.Modules.Survivors;
 using IreliaMod.SkillStates;
 using UnityEngine.Networking;
 
-using On.RoR2.Projectile;
-
 [module: UnverifiableCode]
 #pragma warning disable CS0618 
 [assembly: SecurityPermission(SecurityAction.RequestMinimum, SkipVerification = true)]
@@ -75,16 +73,16 @@ namespace IreliaMod
 
             // Every message and request type is registered here so each client knows how to decode
             // them; all players must run the same mod version.
-            NetworkingAPI.RegisterMessageType<IreliaMod.Modules.ResetSkillStruct>();
-            NetworkingAPI.RegisterMessageType<IreliaMod.Modules.ClearTimedBuffsStructIonianFervor>();
-            NetworkingAPI.RegisterMessageType<IreliaMod.Modules.ClearTimedBuffsStructMark>();
-            NetworkingAPI.RegisterMessageType<IreliaMod.Modules.SendBladesStruct>();
-            NetworkingAPI.RegisterMessageType<IreliaMod.Modules.TakeDamageStruct>();
+            NetworkingAPI.RegisterMessageType<ResetSkillStruct>();
+            NetworkingAPI.RegisterMessageType<ClearTimedBuffsStructIonianFervor>();
+            NetworkingAPI.RegisterMessageType<ClearTimedBuffsStructMark>();
+            NetworkingAPI.RegisterMessageType<SendBladesStruct>();
+            NetworkingAPI.RegisterMessageType<TakeDamageStruct>();
             NetworkingAPI.RegisterRequestTypes<
-            IreliaMod.Modules.GetBuffCount, IreliaMod.Modules.GetBuffCountReply>();
+            GetBuffCount, GetBuffCountReply>();
 
             NetworkingAPI.RegisterRequestTypes<
-            IreliaMod.Modules.CheckResetStruct, IreliaMod.Modules.CheckResetStructReply>();
+            CheckResetStruct, CheckResetStructReply>();
 
 
             Hook();

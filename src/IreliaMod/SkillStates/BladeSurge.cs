@@ -1,11 +1,9 @@
 using EntityStates;
 using IreliaMod;
-using On.RoR2.Projectile;
 using R2API.Networking;
 using R2API.Utils;
 using RoR2;
 using RoR2.Audio;
-using RoR2.Networking;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,6 @@ using R2API.Networking;
 using R2API.Utils;
 using RoR2;
 using RoR2.Audio;
-using RoR2.Orbs;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
