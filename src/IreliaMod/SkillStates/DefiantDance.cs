@@ -42,12 +42,12 @@ namespace IreliaMod.SkillStates
             previousDirection = GetAimRay().direction.normalized;
 
             // Armor lasts as long as the longest charge and is cleared on exit if released early.
-            NetworkingHelpers.ApplyBuff(base.characterBody, Buffs.armorBuff.buffIndex, 1, 3.0F);
+            NetworkingHelpers.ApplyBuff(base.characterBody, Buffs.armorBuff.buffIndex, 1, this.baseDuration);
 
             startShapePosition = startingPosition + (this.previousDirection * this.vfxBoxDistanceFromIrelia);
             startShapeRotation = Quaternion.LookRotation(this.previousDirection, Vector3.up);
 
-            IreliaMod.Modules.DefiantDanceVFX.instantiateVFX(startShapePosition, startShapeRotation);
+            DefiantDanceVFX.instantiateVFX(startShapePosition, startShapeRotation);
 
             base.characterMotor.velocity = Vector3.zero;
             base.characterMotor.useGravity = false;
@@ -131,15 +131,14 @@ namespace IreliaMod.SkillStates
 
 
             //keep your hitbox inside neutral pose of the animation
-            Transform transform = hitBoxGroup.hitBoxes[0].transform;
-            Vector3 scale = transform.position; 
-            Vector3 scale2 = transform.lossyScale * 0.5f;
+            Transform hitBoxTransform = hitBoxGroup.hitBoxes[0].transform;
+            Vector3 hitBoxPosition = hitBoxTransform.position;
+            Vector3 halfExtents = hitBoxTransform.lossyScale * 0.5f;
             Vector3 direction = base.GetAimRay().direction;
             Quaternion orientation = Quaternion.LookRotation(direction, Vector3.up);
             // The box is centred along the aim ray at the hitbox's distance from the aim origin
             // and sized by half its world scale.
-            Collider[] array = Physics.OverlapBox(base.GetAimRay().origin + direction.normalized * Vector3.Distance(scale, base.GetAimRay().origin), scale2, orientation, LayerIndex.entityPrecise.mask);
-            int num2 = array.Length;
+            Collider[] colliders = Physics.OverlapBox(base.GetAimRay().origin + direction.normalized * Vector3.Distance(hitBoxPosition, base.GetAimRay().origin), halfExtents, orientation, LayerIndex.entityPrecise.mask);
 
             DamageInfo damageInfo = new DamageInfo();
             damageInfo.attacker = base.gameObject;
@@ -151,18 +150,18 @@ namespace IreliaMod.SkillStates
             damageInfo.procCoefficient = 1;
             damageInfo.force = Vector3.zero; 
            
-            List<HealthComponent> hitBoxGroupDamaged = new List<HealthComponent>();
-            for (int i = 0; i < num2; i++)
+            List<HealthComponent> damagedHealthComponents = new List<HealthComponent>();
+            for (int i = 0; i < colliders.Length; i++)
             {
-                    HurtBox hurtBox = array[i].GetComponent<HurtBox>();
+                    HurtBox hurtBox = colliders[i].GetComponent<HurtBox>();
                 HealthComponent healthComponent = hurtBox.healthComponent;
                 // Each health component is damaged once even if several of its hurtboxes overlap;
                 // self and allies are skipped.
-                if (healthComponent && healthComponent != base.healthComponent && !hitBoxGroupDamaged.Contains(healthComponent) && hurtBox.teamIndex != base.teamComponent.teamIndex)
+                if (healthComponent && healthComponent != base.healthComponent && !damagedHealthComponents.Contains(healthComponent) && hurtBox.teamIndex != base.teamComponent.teamIndex)
                 {
                     damageInfo.position = healthComponent.transform.position;
                     NetworkingHelpers.DealDamage(damageInfo, hurtBox, true, true, true);
-                    hitBoxGroupDamaged.Add(healthComponent);
+                    damagedHealthComponents.Add(healthComponent);
                     // At most one fervor stack per throw, however many enemies were hit.
                     if (!IonianFervorHasBeenApplied)
                     {
@@ -174,7 +173,7 @@ namespace IreliaMod.SkillStates
                     // buff.
                     if (healthComponent.alive)
                     {
-                        R2API.Networking.NetworkingHelpers.ApplyBuff(healthComponent.body, Modules.Buffs.mark.buffIndex, 1, 5.0f);
+                        NetworkingHelpers.ApplyBuff(healthComponent.body, Buffs.mark.buffIndex, 1, 5.0f);
                     }
                 }
             }
