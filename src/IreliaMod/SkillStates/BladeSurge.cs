@@ -20,7 +20,7 @@ namespace IreliaMod.SkillStates
         public float enemyStopRadius = 2.0f;
         public float speedCoefficient = 10;
 
-        private List<HurtBoxGroup> allReadyDamaged = new List<HurtBoxGroup>();
+        private List<HurtBoxGroup> alreadyDamaged = new List<HurtBoxGroup>();
         private Vector3 dashDirection;
 
         public Animator animator;
@@ -71,7 +71,6 @@ namespace IreliaMod.SkillStates
             base.characterMotor.useGravity = true;
             base.characterMotor.velocity = Vector3.zero;
             animator.SetBool("BladeSurgeIsFinished", true);
-            base.characterMotor.velocity = Vector3.zero;
         }
 
         public override void FixedUpdate()
@@ -91,9 +90,7 @@ namespace IreliaMod.SkillStates
             // velocity set just above.
             this.characterMotor.rootMotion += this.dashVelocity * Time.fixedDeltaTime;
 
-            Vector3 raycastStartingPosisition = characterBody.corePosition;
-
-            Collider[] collidersDetected = Physics.OverlapSphere(raycastStartingPosisition, enemyStopRadius, LayerIndex.entityPrecise.mask);
+            Collider[] collidersDetected = Physics.OverlapSphere(characterBody.corePosition, enemyStopRadius, LayerIndex.entityPrecise.mask);
             // More than one collider is required because the sphere also finds the dasher's own
             // hurtbox.
             if (collidersDetected.Length > 1)
@@ -116,12 +113,10 @@ namespace IreliaMod.SkillStates
                     attack.procChainMask = default(ProcChainMask);
                     attack.procCoefficient = 1;
                     attack.forceVector = Vector3.zero;
-                    attack.damageType = DamageType.Generic;
-                    attack.damageColorIndex = DamageColorIndex.Default;
                     attack.inflictor = gameObject;
                     attack.teamIndex = GetTeam();
                     attack.hitBoxGroup = hitBoxGroup;
-                    List<RoR2.HurtBox> hits = new List<RoR2.HurtBox>();
+                    List<HurtBox> hits = new List<HurtBox>();
                     attack.Fire(hits);
 
                     foreach (var enemy in hits)

@@ -99,12 +99,10 @@ namespace IreliaMod.SkillStates
             overlapAttack.procChainMask = default(ProcChainMask);
             overlapAttack.procCoefficient = procCoefficientPerAttack;
             overlapAttack.forceVector = Vector3.zero;
-            overlapAttack.damageType = DamageType.Generic;
-            overlapAttack.damageColorIndex = DamageColorIndex.Default;
             overlapAttack.inflictor = gameObject;
             overlapAttack.teamIndex = GetTeam();
             overlapAttack.hitBoxGroup = hitBoxGroup;
-            List<RoR2.HurtBox> hits = new List<RoR2.HurtBox>();
+            List<HurtBox> hits = new List<HurtBox>();
             overlapAttack.Fire(hits);
             foreach (var enemy in hits)
             {
